@@ -22,11 +22,6 @@ namespace Menu_Menu_Menu
         #endregion
 
         #region Functions
-        #region Interop Functions
-        [DllImport("kernel32.dll", EntryPoint = "RtlMoveMemory")]
-        private static extern void RtlMoveMemory(IntPtr ptr, byte[] buffer, int count);
-        #endregion
-
         public BitmapSpecific(Map map)
         {
             this.map = map;
@@ -222,7 +217,7 @@ namespace Menu_Menu_Menu
 
             Marshal.FreeHGlobal(scan0);
             scan0 = Marshal.AllocHGlobal(byteArray.Length);
-            RtlMoveMemory(scan0, byteArray, byteArray.Length);
+            Marshal.Copy(byteArray, 0, scan0, byteArray.Length);
 
             return new Bitmap((int)bitmapInfo.Width, (int)bitmapInfo.Height, stride, pxFormat, scan0);
             #endregion
