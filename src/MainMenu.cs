@@ -391,6 +391,7 @@ namespace Menu_Menu_Menu
                 bw.Write(num);
             }
 
+            moveTagPointers(br, bw, change0);
             for (int i = 1; i < Map.tags.tagsList.Length; i++)
             {
                 if (Map.tags.tagsList[i].Type != "sbsp" && Map.tags.tagsList[i].Type != "ltmp")//Has Reflexives
@@ -459,28 +460,7 @@ namespace Menu_Menu_Menu
                 bw.Write(num);
             }
 
-            for (int i = 1; i < Map.index.objectCount; i++)
-            {
-                if (Map.tags.tagsList[i].Type == "sbsp" || Map.tags.tagsList[i].Type == "ltmp") continue;//No Reflexives
-
-                // The tag's meta has already moved down, so it is scanned at its new place; a
-                // value that points inside the tag's old range is taken as a pointer and lowered
-                // by one entry size.
-                br.BaseStream.Position = Map.tags.tagsList[i].MetaOffset + change0 + 4;
-                for (int j = 4; j < Map.tags.tagsList[i].MetaSize; j += 4)
-                {
-                    int secondaryMagic = br.ReadInt32();
-                    int inSecondaryMagic = secondaryMagic - Map.index.secondaryMagic;
-                    if (inSecondaryMagic >= Map.tags.tagsList[i].MetaOffset && inSecondaryMagic <= Map.tags.tagsList[i].MetaOffset + Map.tags.tagsList[i].MetaSize)
-                    {
-                        bw.BaseStream.Position -= 0x4;
-                        bw.Write(secondaryMagic + change0);
-                        bw.BaseStream.Position += 4;
-                        j += 4;
-                    }
-                    j += 4;
-                }
-            }
+            moveTagPointers(br, bw, change0);
             for (int i = 1; i < Map.tags.tagsList.Length; i++)
             {
                 if (Map.tags.tagsList[i].Type != "sbsp" && Map.tags.tagsList[i].Type != "ltmp")//Has Reflexives
@@ -518,6 +498,36 @@ namespace Menu_Menu_Menu
 
             br.Close();
             bw.Close();
+        }
+
+        /// <summary>
+        /// Moves the pointers inside every tag after the first by change0, once the bytes of those
+        /// tags have been moved by it and before their offsets are.
+        /// </summary>
+        private void moveTagPointers(BinaryReader br, BinaryWriter bw, int change0)
+        {
+            for (int i = 1; i < Map.index.objectCount; i++)
+            {
+                if (Map.tags.tagsList[i].Type == "sbsp" || Map.tags.tagsList[i].Type == "ltmp") continue;//No Reflexives
+
+                // The tag's meta has already moved, so it is scanned at its new place; a value
+                // that points inside the tag's old range is taken as a pointer and moved by
+                // change0 too.
+                br.BaseStream.Position = Map.tags.tagsList[i].MetaOffset + change0 + 4;
+                for (int j = 4; j < Map.tags.tagsList[i].MetaSize; j += 4)
+                {
+                    int secondaryMagic = br.ReadInt32();
+                    int inSecondaryMagic = secondaryMagic - Map.index.secondaryMagic;
+                    if (inSecondaryMagic >= Map.tags.tagsList[i].MetaOffset && inSecondaryMagic <= Map.tags.tagsList[i].MetaOffset + Map.tags.tagsList[i].MetaSize)
+                    {
+                        bw.BaseStream.Position -= 0x4;
+                        bw.Write(secondaryMagic + change0);
+                        bw.BaseStream.Position += 4;
+                        j += 4;
+                    }
+                    j += 4;
+                }
+            }
         }
     }
 }
