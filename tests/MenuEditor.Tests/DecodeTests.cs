@@ -57,9 +57,7 @@ namespace MenuEditor.Tests
         public void Dxt5InterpolatesEightOrSixAlphas()
         {
             // Alpha indices 0..7 in the first eight pixels, then 7 in the rest; colour white.
-            byte[] block = { 0, 0, 0x88, 0xC6, 0xFA, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0, 0, 0, 0 };
-            block[0] = 210;
-            block[1] = 0;
+            byte[] block = { 210, 0, 0x88, 0xC6, 0xFA, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0, 0, 0, 0 };
             byte[] eight = new DecodeDXT().DecodeDXT45(4, 4, block);
             Assert.Equal(new byte[] { 210, 0, 180, 150, 120, 90, 60, 30, 30 }, AlphasOf(eight, 9));
             Assert.Equal(new byte[] { 255, 255, 255, 30 }, Pixel(eight, 0, 2, 4));
