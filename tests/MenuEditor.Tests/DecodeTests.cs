@@ -106,8 +106,7 @@ namespace MenuEditor.Tests
         {
             MemoryStream ms = new MemoryStream();
             BinaryWriter bw = new BinaryWriter(ms);
-            bw.Write(new byte[4]);
-            foreach (int v in new[] { TestMap.Side, TestMap.Side, 1, 0, (int)format, swizzled ? 8 : 0, 0, 0, 0, 0 }) bw.Write((ushort)v);
+            TestMap.BitmapHeader(bw, format, swizzled);
             ms.Position = 0;
             return new BitmapInfo(new BinaryReader(ms));
         }

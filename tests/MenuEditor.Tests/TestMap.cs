@@ -178,9 +178,7 @@ namespace MenuEditor.Tests
                 bw.Write(1);
                 bw.Write(meta + 0x50 + SecondaryMagic);
                 bw.Write(0);
-                bw.Write(FourCC("bitm"));
-                bool swizzled = e == 0;
-                foreach (int v in new[] { Side, Side, 1, 0, (int)Formats[e], swizzled ? 8 : 0, 0, 0, 0, 0 }) bw.Write((ushort)v);
+                BitmapHeader(bw, Formats[e], e == 0);
                 bw.Write(0);
                 bw.Write(imageOffsets[Raws[e]]);
                 for (int i = 0; i < 5; i++) bw.Write(-1);
@@ -238,6 +236,16 @@ namespace MenuEditor.Tests
             form.filterBox.SelectedIndex = (int)filter;
             form.OpenMap(path);
             return form;
+        }
+
+        /// <summary>
+        /// The start of a bitmap record: 'bitm', then an 8x8 size, depth 1, the format and the
+        /// swizzled flag.
+        /// </summary>
+        public static void BitmapHeader(BinaryWriter bw, BitmapFormat format, bool swizzled)
+        {
+            bw.Write(FourCC("bitm"));
+            foreach (int v in new[] { Side, Side, 1, 0, (int)format, swizzled ? 8 : 0, 0, 0, 0, 0 }) bw.Write((ushort)v);
         }
 
         private static int Pos(BinaryWriter bw)
