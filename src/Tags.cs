@@ -38,6 +38,7 @@ namespace Menu_Menu_Menu
             for (int i = 0; i < map.index.objectCount; i++)
             {
                 tagsList[i].PathOffset = (int)br.BaseStream.Position;
+                tagsList[i].Path = string.Empty;
                 while (true)
                 {
                     char pc;

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -30,6 +31,20 @@ namespace MenuEditor.Tests
             byte[] file = File.ReadAllBytes(map.path);
             Assert.Equal((byte)'m', file[map.strings.offsetsList[2]]);
             Assert.Equal((byte)'a', file[map.strings.offsetsList[1]]);
+        }
+
+        [Fact]
+        public void AnEmptyTagPathIsReadAsEmpty()
+        {
+            string path = TestMap.Write();
+            byte[] file = File.ReadAllBytes(path);
+            file[BitConverter.ToInt32(file, 0x2C4)] = 0;
+            File.WriteAllBytes(path, file);
+            Map map = new Map(new ToolStripProgressBar(), new ToolStripStatusLabel());
+            map.Load(path);
+
+            Assert.Equal("", map.tags.tagsList[0].Path);
+            Assert.Equal("i\\main_menu", map.tags.tagsList[1].Path);
         }
 
         [Fact]
