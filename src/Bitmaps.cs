@@ -105,7 +105,7 @@ namespace Menu_Menu_Menu
                         (int)bitmapInfo.Width,
                         (int)bitmapInfo.Height,
                         -1, 16, true);
-                    stride *= 2;
+                    stride *= 4;
                     pxFormat = PixelFormat.Format32bppArgb;
                     int count = byteArray.Length / 2;
                     byte[] tempByteArray = new byte[count * 4];
@@ -215,11 +215,13 @@ namespace Menu_Menu_Menu
                 byteArray = paddedByteArray;
             }
 
-            Marshal.FreeHGlobal(scan0);
-            scan0 = Marshal.AllocHGlobal(byteArray.Length);
-            Marshal.Copy(byteArray, 0, scan0, byteArray.Length);
-
-            return new Bitmap((int)bitmapInfo.Width, (int)bitmapInfo.Height, stride, pxFormat, scan0);
+            // The pixels are copied into memory that the bitmap owns, so nothing is left to free.
+            Bitmap bitmap = new Bitmap((int)bitmapInfo.Width, (int)bitmapInfo.Height, pxFormat);
+            BitmapData bitmapData = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.WriteOnly, pxFormat);
+            scan0 = bitmapData.Scan0;
+            Marshal.Copy(byteArray, 0, scan0, (int)requiredLength);
+            bitmap.UnlockBits(bitmapData);
+            return bitmap;
             #endregion
         }
 
@@ -447,7 +449,7 @@ namespace Menu_Menu_Menu
                         byte count2 = 0;
                         float RGBDelta = float.MaxValue;
                         ImageLib.RGBA_ByteColor toRGB = new ImageLib.RGBA_ByteColor();
-                        for (byte index2 = 0; index2 < 255; index2++)
+                        for (int index2 = 0; index2 < 256; index2++)
                         {
                             toRGB.r = H2Palette[index2].r;
                             toRGB.g = H2Palette[index2].g;
@@ -463,7 +465,7 @@ namespace Menu_Menu_Menu
                                 fromRGB.b - toRGB.b));
                             if (cumulative <= RGBDelta)
                             {
-                                count2 = index2;
+                                count2 = (byte)index2;
                                 RGBDelta = cumulative;
                             }
                         }
@@ -526,8 +528,8 @@ namespace Menu_Menu_Menu
             this.Width = br.ReadUInt16();
             WidthRem = (ushort)(8 - (Width % 8));
             if (WidthRem != 8) Width += WidthRem;
-            WidthRem = (ushort)(Width % 8);
-            if (WidthRem != 0) Width += (ushort)(8 - (WidthRem));
+            // WidthRem keeps what was added, so that WriteInfo writes the width that was read.
+            if (WidthRem == 8) WidthRem = 0;
             this.Height = br.ReadUInt16();
             this.Depth = br.ReadUInt16();
             this.Type = br.ReadUInt16();

@@ -102,6 +102,36 @@ namespace MenuEditor.Tests
             Assert.Equal(Color.FromArgb(255, 252, 252, 252).ToArgb(), image.GetPixel(7, 7).ToArgb());
         }
 
+        [Fact]
+        public void UnknownFormatTakesAlphaThenGreyFromEachTwoBytes()
+        {
+            byte[] data = new byte[TestMap.Side * TestMap.Side * 2];
+            for (int i = 0; i < data.Length / 2; i++)
+            {
+                data[i * 2] = 200;
+                data[i * 2 + 1] = (byte)(i * 4);
+            }
+            BitmapSpecific bitm = new BitmapSpecific(new Map(new ToolStripProgressBar(), new ToolStripStatusLabel()));
+            Bitmap image = bitm.DecodeByteArrayAndReturnBitmap(data, Info(BitmapFormat.Unknown, false), 0, 0);
+
+            Assert.Equal(Color.FromArgb(200, 84, 84, 84).ToArgb(), image.GetPixel(5, 2).ToArgb());
+        }
+
+        [Fact]
+        public void ARecordIsWrittenBackWithTheWidthItWasReadWith()
+        {
+            MemoryStream read = new MemoryStream();
+            TestMap.BitmapHeader(new BinaryWriter(read), BitmapFormat.DXT1, false);
+            byte[] record = read.ToArray();
+            record[4] = 12;
+            BitmapInfo info = new BitmapInfo(new BinaryReader(new MemoryStream(record)));
+            Assert.Equal(16, info.Width);
+
+            MemoryStream written = new MemoryStream();
+            info.WriteInfo(new BinaryWriter(written));
+            Assert.Equal(record, written.ToArray());
+        }
+
         private static BitmapInfo Info(BitmapFormat format, bool swizzled)
         {
             MemoryStream ms = new MemoryStream();
