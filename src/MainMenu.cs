@@ -525,7 +525,6 @@ namespace Menu_Menu_Menu
                         bw.BaseStream.Position += 4;
                         j += 4;
                     }
-                    j += 4;
                 }
             }
         }

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Menu_Menu_Menu;
 using Xunit;
 
@@ -8,10 +10,14 @@ namespace MenuEditor.Tests
         private static void AssertImagesDecode(MainMenu menu, params int[] entries)
         {
             Assert.Equal(entries.Length, menu.Slots.Length);
+            byte[] file = File.ReadAllBytes(menu.Map.path);
             for (int i = 0; i < entries.Length; i++)
             {
                 Assert.Equal(TestMap.Formats[entries[i]], menu.Slots[i].bInfo.bitmFormat);
                 Assert.NotNull(menu.Slots[i].Image);
+                // The pointer at the end of the bitmap tag's meta moved with the tag.
+                Tag tag = menu.Map.tags.tagsList[menu.Map.tags.IndexOf(menu.Slots[i].TagID)];
+                Assert.Equal(tag.RawMetaOffset + 0x50, BitConverter.ToInt32(file, tag.MetaOffset + 0xC0));
             }
         }
 

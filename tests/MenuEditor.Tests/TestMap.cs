@@ -183,7 +183,9 @@ namespace MenuEditor.Tests
                 bw.Write(imageOffsets[Raws[e]]);
                 for (int i = 0; i < 5; i++) bw.Write(-1);
                 bw.Write(images[Raws[e]].Length);
-                bw.Write(new byte[20 + 0x74 - 0x4C]);
+                bw.Write(new byte[16 + 0x74 - 0x4C]);
+                // A pointer at the end of the meta, back to the record.
+                bw.Write(meta + 0x50 + SecondaryMagic);
             }
 
             // The file ends the way MainMenu pads it.
