@@ -26,25 +26,31 @@ namespace Menu_Menu_Menu
         {
             BinaryWriter bw = new BinaryWriter(new FileStream(writePath, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite));
             DDS_Header header = new DDS_Header();
+            try
+            {
+                // The decode must run before the header is written, so the file holds the pixels in
+                // the order an external DDS editor expects.
+                bChunk = map.bitm.DecodeByteArray(bChunk, inf, 0, 0);
 
-            // The decode must run before the header is written, so the file holds the pixels in
-            // the order an external DDS editor expects.
-            bChunk = map.bitm.DecodeByteArray(bChunk, inf, 0, 0);
-            
-            // The header is built from the BitmapInfo alone, so width, height, format and mip
-            // count in the file all come from the map's record, not from the pixel data.
-            header.Generate(ref inf);
-            header.WriteStruct(ref bw);
-            bw.Write(bChunk);
-            bw.Close();
+                // The header is built from the BitmapInfo alone, so width, height, format and mip
+                // count in the file all come from the map's record, not from the pixel data.
+                header.Generate(ref inf);
+                header.WriteStruct(ref bw);
+                bw.Write(bChunk);
+            }
+            finally
+            {
+                bw.Close();
+            }
         }
 
         // injection algorithm
         public bool InjectDDS(BitmapInfo inf, string readPath, MainMenu menu, int mapSlotIndx)
         {
+            BinaryReader br = null;
             try
             {
-                BinaryReader br = new BinaryReader(new FileStream(readPath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite));
+                br = new BinaryReader(new FileStream(readPath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite));
                 DDS_Header header = new DDS_Header();
                 int new_filesize;
                 header.ReadStruct(ref br);
@@ -93,6 +99,7 @@ namespace Menu_Menu_Menu
             }
             catch (Exception ex1)
             {
+                if (br != null) br.Close();
                 // Any failure is shown to the user and reported as false, so callers get a bool
                 // and never an exception.
                 MessageBox.Show(ex1.Message, "", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -306,7 +313,7 @@ namespace Menu_Menu_Menu
                         Flags += (int)(DDSEnum.DDPF_FOURCC); 
                         break;
                     case BitmapFormat.DXT4_5:
-                        FourCC = "DXT4"; 
+                        FourCC = "DXT5"; 
                         Flags += (int)(DDSEnum.DDPF_FOURCC); 
                         break;
                     default:

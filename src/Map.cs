@@ -35,17 +35,23 @@ namespace Menu_Menu_Menu
             // The parts are read in this order from one shared reader, so each one starts where
             // the one before it left the stream.
             BinaryReader mapfile = new BinaryReader(new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite));
-            UpdateProgress("Initializing...", 1);
-            bitm = new BitmapSpecific(this);
-            UpdateProgress("Reading Header...", 2);
-            header = new Header(this, mapfile);
-            UpdateProgress("Reading Index...", 3);
-            index = new Index(this, mapfile);
-            UpdateProgress("Reading Tags...", 4);
-            tags = new Tags(this, mapfile);
-            UpdateProgress("Reading Strings...", 5);
-            strings = new Strings(this, mapfile);
-            mapfile.Close();
+            try
+            {
+                UpdateProgress("Initializing...", 1);
+                bitm = new BitmapSpecific(this);
+                UpdateProgress("Reading Header...", 2);
+                header = new Header(this, mapfile);
+                UpdateProgress("Reading Index...", 3);
+                index = new Index(this, mapfile);
+                UpdateProgress("Reading Tags...", 4);
+                tags = new Tags(this, mapfile);
+                UpdateProgress("Reading Strings...", 5);
+                strings = new Strings(this, mapfile);
+            }
+            finally
+            {
+                mapfile.Close();
+            }
         }
 
         public string Reverse(string str)
