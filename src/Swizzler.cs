@@ -27,26 +27,26 @@ namespace Menu_Menu_Menu {
     /// </summary>
     public byte[] Swizzle(byte[] raw, int pixOffset, int width, int height, int depth, int bitCount, bool deswizzle) {
       bitCount /= 8;
-      int sOffset = 0, dOffset = 0;
+      int destOffset = 0, srcOffset = 0;
 
       byte[] res = new byte[raw.Length];
       MaskSet masks = new MaskSet(width, height, depth);
 
       // The given pixel offset is always overridden, so both overloads behave the same.
       pixOffset = 0;
-      for (int b = 0; b < height; ++b) {
-        for (int a = 0; a < width; ++a) {
+      for (int y = 0; y < height; ++y) {
+        for (int x = 0; x < width; ++x) {
           if (deswizzle) {
-            sOffset = (b*width+a) * bitCount;
+            destOffset = (y*width+x) * bitCount;
             // Depth is passed as -1 so the z axis adds nothing, and only 2D layouts are produced.
-            dOffset = Swizzle(a, b, -1, masks) * bitCount;
+            srcOffset = Swizzle(x, y, -1, masks) * bitCount;
           } else {
-            dOffset = (b*width+a) * bitCount;
-            sOffset = Swizzle(a, b, -1, masks) * bitCount;
+            srcOffset = (y*width+x) * bitCount;
+            destOffset = Swizzle(x, y, -1, masks) * bitCount;
           }
 
           for (int px = pixOffset; px < bitCount+pixOffset; ++px)
-            res[sOffset + px] = raw[dOffset + px];
+            res[destOffset + px] = raw[srcOffset + px];
         }
       }
 
@@ -65,15 +65,15 @@ namespace Menu_Menu_Menu {
     /// Spreads the bits of val into the positions set in mask, shifting val left past each gap.
     /// </summary>
     private int SwizzleAxis(int val, int mask) {
-      int sad = 1, aa = 0;
-      while (sad <= mask) {
-        if ((mask & sad) != 0) 
-          aa |= val & sad;
+      int bit = 1, result = 0;
+      while (bit <= mask) {
+        if ((mask & bit) != 0) 
+          result |= val & bit;
         else
           val <<= 1;
-        sad <<= 1;
+        bit <<= 1;
       }
-      return aa;
+      return result;
     }
 
 
