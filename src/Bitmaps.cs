@@ -48,7 +48,6 @@ namespace Menu_Menu_Menu
         public Bitmap DecodeByteArrayAndReturnBitmap(byte[] byteArray, BitmapInfo bitmapInfo, int visChunkIndx, int ID)
         {
             #region Handle Decoding and return a bitmap image
-            IntPtr scan0 = new IntPtr();
             int stride = (int)bitmapInfo.Width;
             PixelFormat pxFormat = PixelFormat.Undefined;
             switch (bitmapInfo.bitmFormat)
@@ -218,8 +217,7 @@ namespace Menu_Menu_Menu
             // The pixels are copied into memory that the bitmap owns, so nothing is left to free.
             Bitmap bitmap = new Bitmap((int)bitmapInfo.Width, (int)bitmapInfo.Height, pxFormat);
             BitmapData bitmapData = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.WriteOnly, pxFormat);
-            scan0 = bitmapData.Scan0;
-            Marshal.Copy(byteArray, 0, scan0, (int)requiredLength);
+            Marshal.Copy(byteArray, 0, bitmapData.Scan0, (int)requiredLength);
             bitmap.UnlockBits(bitmapData);
             return bitmap;
             #endregion
@@ -379,16 +377,12 @@ namespace Menu_Menu_Menu
                         -1, 16, false);
                     break;
                 case BitmapFormat.Unknown:
-                    int count = byteArray.Length * 2;
-                    byte[] tempByteArray = new byte[count / 4];
+                    byte[] tempByteArray = new byte[byteArray.Length / 2];
                     for (int i = 0; i < byteArray.Length / 4; i++)
                     {
                         int n = i * 2;
-                        tempByteArray[n + 1] = byteArray[n * 2 + 0];
-                        tempByteArray[n + 1] = byteArray[n * 2 + 1];
                         tempByteArray[n + 1] = byteArray[n * 2 + 2];
                         tempByteArray[n + 0] = byteArray[n * 2 + 3];
-
                     }
                     byteArray = tempByteArray;
                     if (bitmapInfo.Swizzled) byteArray = swizzler.Swizzle(
@@ -415,16 +409,12 @@ namespace Menu_Menu_Menu
                         -1, 16, false);
                     break;
                 case BitmapFormat.A8Y8:
-                    count = byteArray.Length * 2;
-                    tempByteArray = new byte[count / 4];
+                    tempByteArray = new byte[byteArray.Length / 2];
                     for (int i = 0; i < byteArray.Length / 4; i++)
                     {
                         int n = i * 2;
-                        tempByteArray[n + 1] = byteArray[n * 2 + 0];
-                        tempByteArray[n + 1] = byteArray[n * 2 + 1];
                         tempByteArray[n + 1] = byteArray[n * 2 + 2];
                         tempByteArray[n + 0] = byteArray[n * 2 + 3];
-
                     }
                     byteArray = tempByteArray;
                     if (bitmapInfo.Swizzled) byteArray = swizzler.Swizzle(
@@ -446,31 +436,27 @@ namespace Menu_Menu_Menu
                         fromRGB.b = byteArray[n + 2];
                         fromRGB.a = byteArray[n + 3];
 
-                        byte count2 = 0;
-                        float RGBDelta = float.MaxValue;
-                        ImageLib.RGBA_ByteColor toRGB = new ImageLib.RGBA_ByteColor();
-                        for (int index2 = 0; index2 < 256; index2++)
+                        byte nearest = 0;
+                        float nearestDistance = float.MaxValue;
+                        for (int paletteIndex = 0; paletteIndex < 256; paletteIndex++)
                         {
-                            toRGB.r = H2Palette[index2].r;
-                            toRGB.g = H2Palette[index2].g;
-                            toRGB.b = H2Palette[index2].b;
-                            toRGB.a = H2Palette[index2].a;
+                            ImageLib.RGBA_ByteColor toRGB = H2Palette[paletteIndex];
 
-                            float cumulative = (
+                            float distance = (
                                 (fromRGB.r - toRGB.r) * (
                                 fromRGB.r - toRGB.r) + (
                                 fromRGB.g - toRGB.g) * (
                                 fromRGB.g - toRGB.g) + (
                                 fromRGB.b - toRGB.b) * (
                                 fromRGB.b - toRGB.b));
-                            if (cumulative <= RGBDelta)
+                            if (distance <= nearestDistance)
                             {
-                                count2 = (byte)index2;
-                                RGBDelta = cumulative;
+                                nearest = (byte)paletteIndex;
+                                nearestDistance = distance;
                             }
                         }
 
-                        tempByteArray[i] = count2;
+                        tempByteArray[i] = nearest;
                     }
                     byteArray = tempByteArray;
                     if (bitmapInfo.Swizzled) byteArray = swizzler.Swizzle(
@@ -485,8 +471,6 @@ namespace Menu_Menu_Menu
                     for (int i = 0; i < tempByteArray.Length; i++)
                     {
                         int n = i * 4;
-                        tempByteArray[i] = byteArray[n];
-                        tempByteArray[i] = byteArray[n + 1];
                         tempByteArray[i] = byteArray[n + 2];
                     }
                     byteArray = tempByteArray;
