@@ -52,7 +52,6 @@ namespace Menu_Menu_Menu
             {
                 br = new BinaryReader(new FileStream(readPath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite));
                 DDS_Header header = new DDS_Header();
-                int new_filesize;
                 header.ReadStruct(ref br);
                 // Pixel data starts right after the 4-byte magic plus the 124-byte surface
                 // description, which is 128 bytes; the header fields read here are not used to
@@ -65,11 +64,11 @@ namespace Menu_Menu_Menu
 
                 // Room left in the slot after the new image; for example, a 4096-byte slot and a
                 // 4000-byte image leave 96.
-                new_filesize = menu.Slots[mapSlotIndx].ImgSize - bytes.Length;
+                int roomLeft = menu.Slots[mapSlotIndx].ImgSize - bytes.Length;
 
                 // A larger image would spill into the data that follows the slot in the map file,
                 // so it is refused before the map is opened for writing.
-                if (new_filesize < 0)
+                if (roomLeft < 0)
                 {
                     MessageBox.Show("Invalid. Filesize is bigger than original", "", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return false;
@@ -80,10 +79,9 @@ namespace Menu_Menu_Menu
                 bw.Write(bytes);
                 // Any leftover room is zero-filled so no bytes from the old, longer image remain
                 // inside the slot.
-                if (new_filesize > 0)
+                if (roomLeft > 0)
                 {
-                    byte[] zeroes = new byte[new_filesize];
-                    bw.Write(zeroes);
+                    bw.Write(new byte[roomLeft]);
                 }
                 // write to new image buffer;
                 Array.Clear(menu.Slots[mapSlotIndx].ImgBuffer, 0, menu.Slots[mapSlotIndx].ImgBuffer.Length);
@@ -97,12 +95,12 @@ namespace Menu_Menu_Menu
                 inf.WriteInfo(bw);
                 bw.Close();
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
                 if (br != null) br.Close();
                 // Any failure is shown to the user and reported as false, so callers get a bool
                 // and never an exception.
-                MessageBox.Show(ex1.Message, "", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(ex.Message, "", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return false;
             }
             return true;
@@ -149,10 +147,10 @@ namespace Menu_Menu_Menu
                 Magic = new string(br.ReadChars(4));
                 dds_SurfaceDesc.ReadStruct(ref br);
             }
-            public void WriteStruct(ref BinaryWriter br)
+            public void WriteStruct(ref BinaryWriter bw)
             {
-                br.Write(Magic.ToCharArray());
-                dds_SurfaceDesc.WriteStruct(ref br);
+                bw.Write(Magic.ToCharArray());
+                dds_SurfaceDesc.WriteStruct(ref bw);
             }
             public void Generate(ref BitmapInfo bi)
             {
@@ -214,7 +212,7 @@ namespace Menu_Menu_Menu
 
                 // The surface description is 124 bytes, which with the 4-byte magic gives the
                 // 128-byte header skipped on import.
-                this.size_of_structure = (int)(124);
+                this.size_of_structure = 124;
                 // Flags is added to rather than assigned, so Generate assumes a fresh struct;
                 // calling it twice would add each bit again.
                 this.flags += (int)(DDSEnum.DDSD_CAPS);
@@ -299,8 +297,8 @@ namespace Menu_Menu_Menu
             /// </summary>
             public void Generate(BitmapInfo bi)
             {
-                size = (int)32;
-                Flags = (int)(0);
+                size = 32;
+                Flags = 0;
 
                 switch (bi.bitmFormat)
                 {
@@ -325,22 +323,22 @@ namespace Menu_Menu_Menu
                 switch (bi.bitmFormat)
                 {
                     case BitmapFormat.R5G6B5: 
-                        RGBBitCount = (int)16; 
+                        RGBBitCount = 16; 
                         break;
                     case BitmapFormat.A1R5G5B5:
                     case BitmapFormat.A4R4G4B4: 
-                        RGBBitCount = (int)16; 
+                        RGBBitCount = 16; 
                         Flags += (int)(DDSEnum.DDPF_ALPHAPIXELS); 
                         break;
                     case BitmapFormat.X8R8G8B8: 
-                        RGBBitCount = (int)32; 
+                        RGBBitCount = 32; 
                         break;
                     case BitmapFormat.A8R8G8B8:
                     case BitmapFormat.P8: 
                         Flags += (int)(DDSEnum.DDPF_ALPHAPIXELS);
-                        RGBBitCount = (int)32; 
+                        RGBBitCount = 32; 
                         break;
-                    default: RGBBitCount = (int)(0); break;
+                    default: RGBBitCount = 0; break;
                 }
 
                 switch (bi.bitmFormat)
@@ -415,11 +413,11 @@ namespace Menu_Menu_Menu
             /// Like the other Generate methods, this adds to caps1 and relies on a freshly created
             /// struct.
             /// </summary>
-            public void Generate(ref BitmapInfo b2)
+            public void Generate(ref BitmapInfo bi)
             {
                 caps1 += (int)(DDSEnum.DDSCAPS_TEXTURE);
 
-                if (b2.MipMapCount > 0)
+                if (bi.MipMapCount > 0)
                 {
                     caps1 += (int)(DDSEnum.DDSCAPS_MIPMAP);
                 }
