@@ -244,7 +244,7 @@ namespace Menu_Menu_Menu
             br.BaseStream.Position = Map.header.indexOffset;
             // Everything from the index to the end of the file is held in memory and written back
             // after the copied images.
-            byte[] trash = br.ReadBytes((int)(br.BaseStream.Length - br.BaseStream.Position));
+            byte[] rest = br.ReadBytes((int)(br.BaseStream.Length - br.BaseStream.Position));
 
             br.BaseStream.Position = Map.tags.tagsList[Map.tags.IndexOf(Slots[slotIndex].TagID)].MetaOffset + 0x44;
             int bitmCount = br.ReadInt32();
@@ -252,58 +252,58 @@ namespace Menu_Menu_Menu
 
             bw.BaseStream.Position = Map.header.indexOffset;
 
-            List<long> change = new List<long>();
-            List<int> toChange = new List<int>();
+            List<long> pointerPositions = new List<long>();
+            List<int> newOffsets = new List<int>();
 
             for (int i = 0; i < bitmCount; i++)
             {
                 for (int j = 0; j < 6; j++)
                 {
-                    int data = (int)bw.BaseStream.Position;
+                    int newOffset = (int)bw.BaseStream.Position;
                     // Each bitmap record is 0x74 bytes and holds up to six data pointers starting
                     // at 0x1c; a pointer of -1 ends the list for that record.
                     br.BaseStream.Position = bitmStart + i * 0x74 + 0x1c + j * 4;
-                    int tagpos = br.ReadInt32();
-                    if (tagpos == -1) { bw.BaseStream.Position = data; break; }
-                    change.Add(br.BaseStream.Position - 0x4);
-                    toChange.Add(data);
+                    int oldOffset = br.ReadInt32();
+                    if (oldOffset == -1) { bw.BaseStream.Position = newOffset; break; }
+                    pointerPositions.Add(br.BaseStream.Position - 0x4);
+                    newOffsets.Add(newOffset);
                     br.BaseStream.Position += 0x14;
-                    int bitmLeng = br.ReadInt32();
-                    br.BaseStream.Position = tagpos;
-                    byte[] dat = br.ReadBytes(bitmLeng);
-                    bw.BaseStream.Position = data;
-                    bw.Write(dat);
+                    int imageSize = br.ReadInt32();
+                    br.BaseStream.Position = oldOffset;
+                    byte[] image = br.ReadBytes(imageSize);
+                    bw.BaseStream.Position = newOffset;
+                    bw.Write(image);
                     // Each copy is padded up to a multiple of 512; for example 1000 bytes gets 24
                     // bytes of fill, and a length that is already a multiple gets none.
-                    byte[] fill = new byte[512 - (bitmLeng % 512)];
+                    byte[] fill = new byte[512 - (imageSize % 512)];
                     if (fill.Length != 512) bw.Write(fill);
                 }
             }
 
-            // change0 is how far the index moved; every cached offset after it shifts by this
+            // shift is how far the index moved; every cached offset after it shifts by this
             // amount and both magics drop by it, so translated addresses stay the same.
-            int change0 = (int)bw.BaseStream.Position - Map.header.indexOffset;
+            int shift = (int)bw.BaseStream.Position - Map.header.indexOffset;
             Map.header.indexOffset = (int)bw.BaseStream.Position;
-            bw.Write(trash);
+            bw.Write(rest);
             bw.BaseStream.Position = 0x10;
             bw.Write(Map.header.indexOffset);
-            Map.header.metaStart += change0;
-            Map.index.primaryMagic -= change0;
-            Map.index.offsetOfObjectIndex += change0;
-            Map.index.secondaryMagic -= change0;
-            for (int i = 0; i < change.Count; i++) { bw.BaseStream.Position = change[i] += change0; bw.Write(toChange[i]); }
-            // toChange[0] is the new place of the first copied image; if the tag has no images
+            Map.header.metaStart += shift;
+            Map.index.primaryMagic -= shift;
+            Map.index.offsetOfObjectIndex += shift;
+            Map.index.secondaryMagic -= shift;
+            for (int i = 0; i < pointerPositions.Count; i++) { bw.BaseStream.Position = pointerPositions[i] += shift; bw.Write(newOffsets[i]); }
+            // newOffsets[0] is the new place of the first copied image; if the tag has no images
             // this index is out of range.
-            Slots[slotIndex].ImgOffset = toChange[0];
+            Slots[slotIndex].ImgOffset = newOffsets[0];
             for (int i = 0; i < SlotsCount; i++)
             {
-                Slots[i].bInfo.mapOffset += change0;
-                Slots[i].ImgSizePointer += change0;
-                Slots[i].MetaOffset += change0;
+                Slots[i].bInfo.mapOffset += shift;
+                Slots[i].ImgSizePointer += shift;
+                Slots[i].MetaOffset += shift;
             }
             for (int i = 0; i < Map.tags.tagsList.Length; i++)
                 if (Map.tags.tagsList[i].Type != "sbsp" && Map.tags.tagsList[i].Type != "ltmp")//Has Reflexives
-                    Map.tags.tagsList[i].MetaOffset += change0;
+                    Map.tags.tagsList[i].MetaOffset += shift;
             bw.BaseStream.Position = Map.tags.tagsList[Map.tags.tagsList.Length - 1].MetaOffset +
                     Map.tags.tagsList[Map.tags.tagsList.Length - 1].MetaSize;
             // The file ends after the last tag's meta, padded to a 512 boundary plus 0xa00 more
@@ -368,39 +368,39 @@ namespace Menu_Menu_Menu
             BinaryWriter bw = new BinaryWriter(fs);
 
             br.BaseStream.Position = Slots[slotIndex].MetaOffset;
-            byte[] tmp = br.ReadBytes(CurSlotSize);
+            byte[] slotBytes = br.ReadBytes(CurSlotSize);
 
             br.BaseStream.Position = Slots[Slots.Length - 1].MetaOffset + CurSlotSize;
-            byte[] trash = br.ReadBytes((int)(br.BaseStream.Length - br.BaseStream.Position));
+            byte[] rest = br.ReadBytes((int)(br.BaseStream.Length - br.BaseStream.Position));
 
             bw.BaseStream.Position = Slots[Slots.Length - 1].MetaOffset + CurSlotSize;
-            bw.Write(tmp);
-            bw.Write(trash);
+            bw.Write(slotBytes);
+            bw.Write(rest);
 
             bw.BaseStream.Position = Map.tags.tagsList[0].MetaOffset + CurReflexiveInMeta;
             bw.Write(++SlotsCount);
 
-            int change0 = tmp.Length;
+            int shift = slotBytes.Length;
             if (MapFilter == MapFilter.SinglePlayer)
             {
                 // In single-player mode the value just after the multiplayer count pointer is
                 // raised by the inserted size as well, because that data now starts further on.
                 br.BaseStream.Position = Map.tags.tagsList[0].MetaOffset + 0x3dcc + 0x4;
-                int num = br.ReadInt32() + change0;
+                int multiplayerPointer = br.ReadInt32() + shift;
                 bw.BaseStream.Position -= 0x4;
-                bw.Write(num);
+                bw.Write(multiplayerPointer);
             }
 
-            moveTagPointers(br, bw, change0);
+            moveTagPointers(br, bw, shift);
             for (int i = 1; i < Map.tags.tagsList.Length; i++)
             {
                 if (Map.tags.tagsList[i].Type != "sbsp" && Map.tags.tagsList[i].Type != "ltmp")//Has Reflexives
-                    Map.tags.tagsList[i].MetaOffset += change0;
+                    Map.tags.tagsList[i].MetaOffset += shift;
             }
             // Walks the 16-byte records of the object index; the first record's size field is at
             // +0xc, and each later record's meta offset is rewritten.
             bw.BaseStream.Position = Map.index.offsetOfObjectIndex + 0xc;
-            bw.Write(Map.tags.tagsList[0].MetaSize += change0);
+            bw.Write(Map.tags.tagsList[0].MetaSize += shift);
             bw.BaseStream.Position += 8;
 
             for (int i = 1; i < Map.index.objectCount; i++)
@@ -408,7 +408,7 @@ namespace Menu_Menu_Menu
                 if (Map.tags.tagsList[i].Type == "sbsp" || Map.tags.tagsList[i].Type == "ltmp") bw.BaseStream.Position += 0x10;
                 else
                 {
-                    bw.Write(Map.tags.tagsList[i].RawMetaOffset += change0);
+                    bw.Write(Map.tags.tagsList[i].RawMetaOffset += shift);
                     bw.BaseStream.Position += 12;
                 }
             }
@@ -422,11 +422,9 @@ namespace Menu_Menu_Menu
             bw.BaseStream.SetLength(pos);
             bw.BaseStream.Position = 0x8;
             bw.Write(pos);
-            // This sets the reader's position, and reader and writer share one stream, so the two
-            // writes go to 0x18 and 0x1c.
-            br.BaseStream.Position = 0x18;
-            bw.Write(Map.header.metaSize += tmp.Length);
-            bw.Write(Map.header.nonRawSize += tmp.Length);
+            bw.BaseStream.Position = 0x18;
+            bw.Write(Map.header.metaSize += slotBytes.Length);
+            bw.Write(Map.header.nonRawSize += slotBytes.Length);
 
             br.Close();
             bw.Close();
@@ -441,33 +439,33 @@ namespace Menu_Menu_Menu
             FileStream fs = new FileStream(Map.path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite);
             BinaryReader br = new BinaryReader(fs);
             BinaryWriter bw = new BinaryWriter(fs);
-            int change0 = -CurSlotSize;
+            int shift = -CurSlotSize;
 
 
             br.BaseStream.Position = Slots[slotIndex].MetaOffset + CurSlotSize;
-            byte[] trash = br.ReadBytes((int)(br.BaseStream.Length - br.BaseStream.Position));
+            byte[] rest = br.ReadBytes((int)(br.BaseStream.Length - br.BaseStream.Position));
 
             bw.BaseStream.Position = Slots[slotIndex].MetaOffset;
-            bw.Write(trash);
+            bw.Write(rest);
 
             bw.BaseStream.Position = Map.tags.tagsList[0].MetaOffset + CurReflexiveInMeta;
             bw.Write(--SlotsCount);
             if (MapFilter == MapFilter.SinglePlayer)
             {
                 br.BaseStream.Position = Map.tags.tagsList[0].MetaOffset + 0x3dcc + 0x4;
-                int num = br.ReadInt32() + change0;
+                int multiplayerPointer = br.ReadInt32() + shift;
                 bw.BaseStream.Position -= 0x4;
-                bw.Write(num);
+                bw.Write(multiplayerPointer);
             }
 
-            moveTagPointers(br, bw, change0);
+            moveTagPointers(br, bw, shift);
             for (int i = 1; i < Map.tags.tagsList.Length; i++)
             {
                 if (Map.tags.tagsList[i].Type != "sbsp" && Map.tags.tagsList[i].Type != "ltmp")//Has Reflexives
-                    Map.tags.tagsList[i].MetaOffset += change0;
+                    Map.tags.tagsList[i].MetaOffset += shift;
             }
             bw.BaseStream.Position = Map.index.offsetOfObjectIndex + 0xC;
-            bw.Write(Map.tags.tagsList[0].MetaSize += change0);
+            bw.Write(Map.tags.tagsList[0].MetaSize += shift);
             bw.BaseStream.Position += 8;
 
             for (int i = 1; i < Map.index.objectCount; i++)
@@ -475,7 +473,7 @@ namespace Menu_Menu_Menu
                 if (Map.tags.tagsList[i].Type == "sbsp" || Map.tags.tagsList[i].Type == "ltmp") bw.BaseStream.Position += 0x10;
                 else
                 {
-                    bw.Write(Map.tags.tagsList[i].RawMetaOffset += change0);
+                    bw.Write(Map.tags.tagsList[i].RawMetaOffset += shift);
                     bw.BaseStream.Position += 12;
                 }
             }
@@ -489,7 +487,7 @@ namespace Menu_Menu_Menu
             bw.BaseStream.SetLength(pos);
             bw.BaseStream.Position = 0x8;
             bw.Write(pos);
-            br.BaseStream.Position = 0x18;
+            bw.BaseStream.Position = 0x18;
             // The two size fields grow by whatever the file end moved past metaStart plus
             // metaSize, so they follow the new file length.
             int rawSize = pos - Map.header.metaStart - Map.header.metaSize;
@@ -501,10 +499,10 @@ namespace Menu_Menu_Menu
         }
 
         /// <summary>
-        /// Moves the pointers inside every tag after the first by change0, once the bytes of those
+        /// Moves the pointers inside every tag after the first by shift, once the bytes of those
         /// tags have been moved by it and before their offsets are.
         /// </summary>
-        private void moveTagPointers(BinaryReader br, BinaryWriter bw, int change0)
+        private void moveTagPointers(BinaryReader br, BinaryWriter bw, int shift)
         {
             for (int i = 1; i < Map.index.objectCount; i++)
             {
@@ -512,16 +510,16 @@ namespace Menu_Menu_Menu
 
                 // The tag's meta has already moved, so it is scanned at its new place; a value
                 // that points inside the tag's old range is taken as a pointer and moved by
-                // change0 too.
-                br.BaseStream.Position = Map.tags.tagsList[i].MetaOffset + change0 + 4;
+                // shift too.
+                br.BaseStream.Position = Map.tags.tagsList[i].MetaOffset + shift + 4;
                 for (int j = 4; j < Map.tags.tagsList[i].MetaSize; j += 4)
                 {
-                    int secondaryMagic = br.ReadInt32();
-                    int inSecondaryMagic = secondaryMagic - Map.index.secondaryMagic;
-                    if (inSecondaryMagic >= Map.tags.tagsList[i].MetaOffset && inSecondaryMagic <= Map.tags.tagsList[i].MetaOffset + Map.tags.tagsList[i].MetaSize)
+                    int value = br.ReadInt32();
+                    int offset = value - Map.index.secondaryMagic;
+                    if (offset >= Map.tags.tagsList[i].MetaOffset && offset <= Map.tags.tagsList[i].MetaOffset + Map.tags.tagsList[i].MetaSize)
                     {
                         bw.BaseStream.Position -= 0x4;
-                        bw.Write(secondaryMagic + change0);
+                        bw.Write(value + shift);
                         bw.BaseStream.Position += 4;
                         j += 4;
                     }
