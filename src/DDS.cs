@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
-using System.Drawing.Imaging;
-using System.IO.Compression;
 
 namespace Menu_Menu_Menu
 {

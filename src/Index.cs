@@ -1,6 +1,4 @@
 using System.IO;
-using System;
-using Menu_Menu_Menu.Properties;
 
 namespace Menu_Menu_Menu
 {

@@ -1,8 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
-using System.Drawing;
 
 namespace Menu_Menu_Menu
 {

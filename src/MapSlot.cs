@@ -1,8 +1,4 @@
-using System.Windows.Forms;
 using System.Drawing;
-using System.Drawing.Imaging;
-using System.Runtime.InteropServices;
-using System.IO.Compression;
 
 namespace Menu_Menu_Menu
 {

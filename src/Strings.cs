@@ -1,7 +1,4 @@
 using System.IO;
-using System.Windows.Forms;
-using System.Drawing.Imaging;
-using System.IO.Compression;
 
 namespace Menu_Menu_Menu
 {

@@ -1,5 +1,3 @@
-using System.Drawing.Imaging;
-
 namespace Menu_Menu_Menu {
     // XBox might not be able to handle non- power of 2 swizzling
 
